@@ -19,8 +19,8 @@ public static class Host {
         new GameObject("DrariTec").AddComponent<DrariTec.Plugin>(); Engine.Frame();
     }
     public static Item MakeItem(string id, string displayName, float min, float max) {
-        var item = ScriptableObject.CreateInstance<Item>(); item.name = id; item.itemName = displayName; item.value = ScriptableObject.CreateInstance<Value>(); item.value.valueMin = min; item.value.valueMax = max;
-        item.prefab = new PrefabRef { Prefab = new GameObject(id) }; item.prefab.Prefab.AddComponent<ItemAttributes>().item = item; return item;
+        var item = new Item { name = id, itemName = displayName, value = new Value { valueMin = min, valueMax = max }, prefab = new PrefabRef { Prefab = new GameObject(id) } };
+        item.prefab.Prefab.AddComponent<ItemAttributes>().item = item; return item;
     }
     // The vanilla crystal: its prefab holds a mesh whose material has a base colour and an emission colour.
     public static Item Crystal() {
