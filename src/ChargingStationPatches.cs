@@ -14,13 +14,13 @@ namespace DrariTec {
             if(__instance==null||StatsManager.instance==null) return; int level=StatsManager.instance.runStats!=null&&StatsManager.instance.runStats.TryGetValue("lanmezaCrystalStorageUpgrades",out int v)?Mathf.Clamp(v,0,20):0; int max=5+level;
             AccessTools.Field(typeof(ChargingStation),"maxCrystals")?.SetValue(__instance,max);
             // Charge is capped by the energy of crystals actually bought, counting at least two
-            // vanilla ones. Medium counts as 1.75 and large as 2.5 vanilla crystals.
-            int baseCrystals=Mathf.Max(2,SemiFunc.StatGetItemsPurchased("Item Power Crystal")); int mediumCrystals=SemiFunc.StatGetItemsPurchased("LanmezaMediumPowerCrystal"); int largeCrystals=SemiFunc.StatGetItemsPurchased("LanmezaLargePowerCrystal");
+            // vanilla ones. Small counts as 1, medium as 1.75 and large as 2.5 vanilla crystals.
+            int baseCrystals=Mathf.Max(2,SemiFunc.StatGetItemsPurchased("Item Power Crystal")); int smallCrystals=SemiFunc.StatGetItemsPurchased("LanmezaSmallPowerCrystal"); int mediumCrystals=SemiFunc.StatGetItemsPurchased("LanmezaMediumPowerCrystal"); int largeCrystals=SemiFunc.StatGetItemsPurchased("LanmezaLargePowerCrystal");
             // Example: 2 vanilla, 1 medium and energyPerCrystal 10 give 37.5 and purchasedMax 38,
             // even if storage allows 50.
-            float crystalTotal=baseCrystals+mediumCrystals*1.75f+largeCrystals*2.5f; int multiplier=(int)AccessTools.Field(typeof(ChargingStation),"energyPerCrystal").GetValue(__instance); int storageMax=max*multiplier; int purchasedMax=Mathf.RoundToInt(crystalTotal*multiplier); int charge=Mathf.Clamp(savedCharge,0,Mathf.Min(storageMax,purchasedMax));
-            // chargeInt is the crystal count rounded up, not an energy value.
-            AccessTools.Field(typeof(ChargingStation),"chargeTotal")?.SetValue(__instance,charge); AccessTools.Field(typeof(ChargingStation),"chargeFloat")?.SetValue(__instance,charge/100f); AccessTools.Field(typeof(ChargingStation),"chargeInt")?.SetValue(__instance,Mathf.CeilToInt(crystalTotal));
+            float crystalTotal=baseCrystals+smallCrystals+mediumCrystals*1.75f+largeCrystals*2.5f; int multiplier=(int)AccessTools.Field(typeof(ChargingStation),"energyPerCrystal").GetValue(__instance); int storageMax=max*multiplier; int purchasedMax=Mathf.RoundToInt(crystalTotal*multiplier); int charge=Mathf.Clamp(savedCharge,0,Mathf.Min(storageMax,purchasedMax));
+            // chargeInt is the count of crystals the charge fills, rounded up, not an energy value.
+            AccessTools.Field(typeof(ChargingStation),"chargeTotal")?.SetValue(__instance,charge); AccessTools.Field(typeof(ChargingStation),"chargeFloat")?.SetValue(__instance,charge/100f); AccessTools.Field(typeof(ChargingStation),"chargeInt")?.SetValue(__instance,Mathf.CeilToInt(charge/(float)multiplier));
             AccessTools.Field(typeof(ChargingStation),"chargeScale")?.SetValue(__instance,charge/100f); AccessTools.Field(typeof(ChargingStation),"chargeScaleTarget")?.SetValue(__instance,charge/100f); AccessTools.Field(typeof(ChargingStation),"chargeSegmentCurrent")?.SetValue(__instance,Mathf.RoundToInt(charge/100f*__instance.chargeSegments));
             // The clamped charge is written back to the run stats so a later level start cannot
             // restore more than the limit.

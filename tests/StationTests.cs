@@ -14,6 +14,7 @@ public class StationTests : GameTest {
     [Fact] public void StartKeepsTheSavedChargeWithinTheCrystalsBought() {
         Stats.itemsPurchased["LanmezaMediumPowerCrystal"] = 1; Stats.runStats["chargingStationChargeTotal"] = 45;
         Assert.Equal("5 38 0.38 4 0.38 0.38 15 0.38 38", Place());
+        Stats.itemsPurchased["LanmezaSmallPowerCrystal"] = 1; Stats.runStats["chargingStationChargeTotal"] = 45; Assert.StartsWith("5 45 ", Place());
     }
     [Fact] public void StartCapsAtStorageCountsNoSavedChargeAsAHundredAndClampsTheLevel() {
         Assert.StartsWith("5 20 ", Place());
