@@ -15,7 +15,7 @@ namespace DrariTec {
             AccessTools.Field(typeof(ChargingStation),"maxCrystals")?.SetValue(__instance,max);
             // Charge is capped by the energy of crystals actually bought, counting at least two
             // vanilla ones. Small counts as 1, medium as 1.75 and large as 2.5 vanilla crystals.
-            int baseCrystals=Mathf.Max(2,SemiFunc.StatGetItemsPurchased("Item Power Crystal")); int smallCrystals=SemiFunc.StatGetItemsPurchased("LanmezaSmallPowerCrystal"); int mediumCrystals=SemiFunc.StatGetItemsPurchased("LanmezaMediumPowerCrystal"); int largeCrystals=SemiFunc.StatGetItemsPurchased("LanmezaLargePowerCrystal");
+            int baseCrystals=Mathf.Max(2,SemiFunc.StatGetItemsPurchased("Item Power Crystal")); int smallCrystals=SemiFunc.StatGetItemsPurchased(CrystalTierFactory.SmallId); int mediumCrystals=SemiFunc.StatGetItemsPurchased(CrystalTierFactory.MediumId); int largeCrystals=SemiFunc.StatGetItemsPurchased(CrystalTierFactory.LargeId);
             // Example: 2 vanilla, 1 medium and energyPerCrystal 10 give 37.5 and purchasedMax 38,
             // even if storage allows 50.
             float crystalTotal=baseCrystals+smallCrystals+mediumCrystals*1.75f+largeCrystals*2.5f; int multiplier=(int)AccessTools.Field(typeof(ChargingStation),"energyPerCrystal").GetValue(__instance); int storageMax=max*multiplier; int purchasedMax=Mathf.RoundToInt(crystalTotal*multiplier); int charge=Mathf.Clamp(savedCharge,0,Mathf.Min(storageMax,purchasedMax));

@@ -10,7 +10,7 @@ namespace DrariTec {
         /// or has not finished.
         /// </summary>
         private static void Postfix(ShopManager __instance){ if(__instance==null||SemiFunc.IsNotMasterClient()||CrystalTierFactory.Small==null||CrystalTierFactory.Medium==null||CrystalTierFactory.Large==null)return;
-            __instance.potentialItemConsumables.RemoveAll(item=>item!=null&&(item.name=="Item Power Crystal"||item.name=="LanmezaSmallPowerCrystal"||item.name=="LanmezaMediumPowerCrystal"||item.name=="LanmezaLargePowerCrystal"));
+            __instance.potentialItemConsumables.RemoveAll(item=>item!=null&&(item.name=="Item Power Crystal"||item.name==CrystalTierFactory.SmallId||item.name==CrystalTierFactory.MediumId||item.name==CrystalTierFactory.LargeId));
             // Random.Range with ints excludes the upper bound, so this gives 2-3 small and 1-2 of
             // each other tier.
             int small=Random.Range(2,4), medium=Random.Range(1,3), large=Random.Range(1,3);
@@ -29,7 +29,7 @@ namespace DrariTec {
         /// Bonus units are a tenth of a crystal at 10 per crystal, so the cap is (5+level)*10;
         /// unknown items give no bonus.
         /// </summary>
-        private static void Postfix(string itemName){ if(StatsManager.instance==null||!SemiFunc.IsMasterClientOrSingleplayer())return; int bonus=itemName=="LanmezaSmallPowerCrystal"?10:itemName=="LanmezaMediumPowerCrystal"?18:itemName=="LanmezaLargePowerCrystal"?25:0; if(bonus<=0)return; int level=StatsManager.instance.runStats.TryGetValue("lanmezaCrystalStorageUpgrades",out int upgrade)?Mathf.Clamp(upgrade,0,20):0; int max=(5+level)*10; int current=StatsManager.instance.runStats.TryGetValue("chargingStationChargeTotal",out int value)?value:0; PunManager.instance.SetRunStatSet("chargingStationChargeTotal",Mathf.Clamp(current+bonus,0,max)); }
+        private static void Postfix(string itemName){ if(StatsManager.instance==null||!SemiFunc.IsMasterClientOrSingleplayer())return; int bonus=itemName==CrystalTierFactory.SmallId?10:itemName==CrystalTierFactory.MediumId?18:itemName==CrystalTierFactory.LargeId?25:0; if(bonus<=0)return; int level=StatsManager.instance.runStats.TryGetValue("lanmezaCrystalStorageUpgrades",out int upgrade)?Mathf.Clamp(upgrade,0,20):0; int max=(5+level)*10; int current=StatsManager.instance.runStats.TryGetValue("chargingStationChargeTotal",out int value)?value:0; PunManager.instance.SetRunStatSet("chargingStationChargeTotal",Mathf.Clamp(current+bonus,0,max)); }
     }
     // Rolls a random shop value for the custom crystals and shares it with the other clients.
     [HarmonyPatch(typeof(ItemAttributes), "GetValue")] internal static class CrystalPricePatch {
@@ -38,9 +38,9 @@ namespace DrariTec {
             // own.
             if(__instance==null||__instance.item==null||(GameManager.Multiplayer()&&!PhotonNetwork.IsMasterClient)) return;
             int min,max;
-            if(__instance.item.name=="LanmezaSmallPowerCrystal"){min=7;max=10;}
-            else if(__instance.item.name=="LanmezaMediumPowerCrystal"){min=12;max=15;}
-            else if(__instance.item.name=="LanmezaLargePowerCrystal"){min=20;max=25;}
+            if(__instance.item.name==CrystalTierFactory.SmallId){min=7;max=10;}
+            else if(__instance.item.name==CrystalTierFactory.MediumId){min=12;max=15;}
+            else if(__instance.item.name==CrystalTierFactory.LargeId){min=20;max=25;}
             else return;
             // The int upper bound is exclusive, so max+1 makes the range inclusive.
             int raw=Random.Range(min,max+1);
